@@ -518,7 +518,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
         private static string GetPathInDir(string dir, string name)
         {
             string fullDir = Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-            string fullPath = Path.GetFullPath(dir + "\\" + name);
+            string fullPath = Path.GetFullPath(dir + Path.DirectorySeparatorChar + name);
             if (!fullPath.StartsWith(fullDir, StringComparison.OrdinalIgnoreCase))
             {
                 throw new SoapException(SoapException.ErrorCode.FILE_ERROR);
@@ -528,7 +528,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 
         private string GetZipAssemblyFile()
         {
-            return SdkInfo.GetOpenApiCodeBase() + connectionInfo.GetImplDirectory(m_iRootObjHash) + "\\Zip.dll";
+            return SdkInfo.GetOpenApiCodeBase() + connectionInfo.GetImplDirectory(m_iRootObjHash) + Path.DirectorySeparatorChar + "Zip.dll";
         }
 
         private bool HasUpdateWsdl(string VersionFile)
@@ -1333,7 +1333,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 					{
 						TargetPassword = "";
 					}
-					loginInfo.SetLoginUserType(m_iRootObjHash, EnumDefaultLoginUserType.ToString());
+					loginInfo.SetLoginUserType(m_iRootObjHash, EnumDefaultLoginUserType == UserType.USERTYPE_PUBLIC ? "Public" : (EnumDefaultLoginUserType == UserType.USERTYPE_ADMIN ? "Admin" : "BoxAdmin"));
 				}
 				loginInfo.SetLoginUserName(m_iRootObjHash, TargetUserName);
 				loginInfo.SetLoginPassword(m_iRootObjHash, TargetPassword);

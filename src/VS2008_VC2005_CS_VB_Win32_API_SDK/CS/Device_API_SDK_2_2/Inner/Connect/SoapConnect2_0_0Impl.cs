@@ -64,4 +64,59 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 		/// </summary>
 		public string Password;
 	}
+	/// <summary>
+	/// SDKの利用者が作成する、OpenAPI 2.0.0 の接続クラスです。
+	/// </summary>
+	/// <remarks>SoapConnect のコマンドに、Login で送る Get_AuthCapability と ConfirmTrack を加えます</remarks>
+	public class SoapConnect2_0_0Impl : SoapConnect
+	{
+		protected Command[] ImplCommandTbl;
+
+		/****************************************/
+		/*	Function	:	SoapConnect2_0_0Impl	*/
+		/*	ClassName	:	SoapConnect2_0_0Impl	*/
+		/*				Constructor					*/
+		/*	Param		:	なし					*/
+		/****************************************/
+		public SoapConnect2_0_0Impl()
+		{
+			this.ImplCommandTbl = new Command[2];
+
+			this.ImplCommandTbl[0] =
+				new Command
+				("Get_AuthCapability",
+				"GetAuthCapability",
+				"",
+
+				new string[2,2] {{"",""},
+									{"",""}},
+				new string[2,2] {{"",""},
+									{"",""}},
+				new string[2,2] {{"",""},
+									{"",""}},
+				new string[2,4] {{"cAuthCapability.AuthType","cAuthCapability.Public","cAuthCapability.BoxAdmin","cAuthCapability.TrackType"},
+									{"","","",""}},
+				new string[2,4] {{"AuthCapability.AuthType","AuthCapability.Public","AuthCapability.BoxAdmin","AuthCapability.TrackType"},
+									{"","","",""}},
+				false);
+			this.ImplCommandTbl[1] =
+				new Command
+				("ConfirmTrack",
+				"ConfirmTrack",
+				"",
+
+				new string[2,2] {{"",""},
+									{"",""}},
+				new string[2,2] {{"sTrackInfo.TrackName","sTrackInfo.Password"},
+									{"",""}},
+				new string[2,2] {{"TrackName","Password"},
+									{"",""}},
+				new string[2,2] {{"short",""},
+									{"",""}},
+				new string[2,2] {{"TrackID",""},
+									{"",""}},
+				false);
+			SoapContainer.RegiestCommandTbl(ref ImplCommandTbl, this);
+		}
+	}
 }
