@@ -98,8 +98,6 @@ class Device:
     def call(self, op, header, req):
         """(result, attachments) of one operation; raises Fault."""
         cfg = self.cfg
-        if op not in cfg["operations"]:
-            raise Fault("NotSupportedOperation")
         if op == "GetWsdl":
             ops = "".join(f'<operation name="{o}"/>' for o in cfg["operations"])
             wsdl = f'<definitions xmlns="{WSDL}"><portType name="OpenApi">{ops}</portType></definitions>'
