@@ -51,15 +51,15 @@ namespace OpenApiSDK.Tests
 		[Fact]
 		public void AuthKeyRefresh_KeepsTheKeyAlive_AndSendsNothingUnderDummySimWinFlag()
 		{
-			// AuthKeys of this device live 60 * 0.03 = 1.8 s
-			SoapConnect2_0_0Impl session = Sdk.Connect(devices.Start("--timeout-scale 0.03"));
+			// AuthKeys of this device live 60 * 0.04 = 2.4 s
+			SoapConnect2_0_0Impl session = Sdk.Connect(devices.Start("--timeout-scale 0.04"));
 			Sdk.Login(session, Sdk.LoginInf("Auth", "NotUse", "user1", "pass1", null, null));
 			for (int i = 0; i < 2; i++)
 			{
-				Thread.Sleep(1200);
+				Thread.Sleep(1600);
 				Assert.Equal(0, session.Execute("AuthKeyRefresh", null, null));
 			}
-			Thread.Sleep(2000);
+			Thread.Sleep(2600);
 			Assert.Equal(SoapException.ErrorCode.PROXY_COMMAND_ERROR, Sdk.Fails(session, "AuthKeyRefresh", null, null));
 			Assert.Equal("AuthNotFoundAuthKey", Sdk.LastError(session));
 
