@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
-using DRADEVIO.OpenApiSDK;
 using DRADEVIO.OpenApiSDK.util;
 
 
