@@ -403,14 +403,14 @@ namespace DRADEVIO.OpenApiSDK.Inner.Base
 					}
 					continue;
 				}
-				object[] arFlag = new object[arValue.Count];
-				for (int j = 0; j < arFlag.Length; j++)
-				{
-					arFlag[j] = true;
-				}
 				SetObjectValue(asm, strOutStructNameSpace, strStruct, ref objOut[0], (arValue.Count == 1) ? arValue[0] : arValue.ToArray());
 				if (objOut.Length > 1)
 				{
+					object[] arFlag = new object[arValue.Count];
+					for (int j = 0; j < arFlag.Length; j++)
+					{
+						arFlag[j] = true;
+					}
 					SetObjectValue(asm, strOutStructNameSpace, strStruct, ref objOut[1], (arFlag.Length == 1) ? arFlag[0] : arFlag);
 				}
 			}
