@@ -64,6 +64,8 @@ namespace OpenApiSDK.Tests
 			Assert.Contains("OpenApi device stand-in", certificate.Subject);
 			Assert.Equal(certificate.Subject, certificate.Issuer);
 			Assert.NotEmpty(certificate.SubjectPublicKeyInfo.SubjectPublicKey);
+			// the stand-in's key is RSA: rsaEncryption
+			Assert.Equal("1.2.840.113549.1.1.1", certificate.SubjectPublicKeyInfo.Algorithm);
 			Assert.Equal("true", present.SerialNumber);
 			Assert.Equal(new byte[] { 1 }, present.SubjectPublicKeyInfo.SubjectPublicKey);
 		}

@@ -519,7 +519,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
         {
             string fullDir = Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(dir + Path.DirectorySeparatorChar + name);
-            if (!fullPath.StartsWith(fullDir, StringComparison.OrdinalIgnoreCase))
+            if (!fullPath.StartsWith(fullDir, StringComparison.Ordinal))
             {
                 throw new SoapException(SoapException.ErrorCode.FILE_ERROR);
             }
@@ -1853,7 +1853,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.Signature", ref objOut[1], "true");
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.SignatureAlgorithm", ref objOut[0], "1.2.840.113549.1.1.4");
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.SignatureAlgorithm", ref objOut[1], "true");
-					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.SubjectPublicKeyInfo.Algorithm", ref objOut[0], "1.2.840.113549.1.1");
+					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.SubjectPublicKeyInfo.Algorithm", ref objOut[0], "1.2.840.113549.1.1.1");
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.SubjectPublicKeyInfo.Algorithm", ref objOut[1], "true");
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.Version", ref objOut[0], 2);
 					SetObjectValue(oASM, GetOuterStructNameSpace(), "cTbsCertificateInf.Version", ref objOut[1], 1);
