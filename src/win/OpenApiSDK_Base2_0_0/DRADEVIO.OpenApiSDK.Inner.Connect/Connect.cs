@@ -14,7 +14,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 	public class SoapConnect:SdkSoapBase
 	{
 		protected readonly short sAUTHKEY_LIFETIME = 60;
-		protected Command[] GetCommandTbl;
+		protected Command[] ConnectCommandTbl;
 
 		/****************************************/
 		/*	Function	:	SoapConnect				*/
@@ -24,10 +24,10 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 		/****************************************/
 		public SoapConnect()
 		{
-			this.GetCommandTbl = new Command[8];
+			this.ConnectCommandTbl = new Command[8];
 
 
-			this.GetCommandTbl[0] =
+			this.ConnectCommandTbl[0] =
 				new Command
 				("GetOpenApiVersion",
 				"GetOpenApiVersion",
@@ -61,7 +61,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 										""}},
 				false);
 
-			this.GetCommandTbl[1] =
+			this.ConnectCommandTbl[1] =
 				new Command
 				("GetDevicePermanentSetting_Authentication",
 				"GetDevicePermanentSetting",
@@ -133,7 +133,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 								   {"","","","","","","","","","",
 								"","","","","","","","",""}},
 				false);
-			this.GetCommandTbl[2] =
+			this.ConnectCommandTbl[2] =
 				new Command
 				("GetWsdl",
 				"GetWsdl",
@@ -150,7 +150,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"FileName","theSignedForm"},
 									{"",""}},
 				false);
-			this.GetCommandTbl[3] =
+			this.ConnectCommandTbl[3] =
 				new Command
 				("GetConflictInfo",
 				"GetConflictInfo",
@@ -167,7 +167,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"FileName","theSignedForm"},
 									{"",""}},
 				false);
-			this.GetCommandTbl[4] =
+			this.ConnectCommandTbl[4] =
 				new Command
 				("DisConnectStep1",
 				"Disconnect",
@@ -184,7 +184,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"",""},
 									{"",""}},
 				false);
-			this.GetCommandTbl[5] =
+			this.ConnectCommandTbl[5] =
 				new Command
 				("OpenAPILogin",
 				"Login",
@@ -201,7 +201,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"AuthKey",""},
 									{"",""}},
 				true);
-			this.GetCommandTbl[6] =
+			this.ConnectCommandTbl[6] =
 				new Command
 				("Logout",
 				"Logout",
@@ -218,7 +218,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"",""},
 									{"",""}},
 				false);
-			this.GetCommandTbl[7] =
+			this.ConnectCommandTbl[7] =
 				new Command
 				("AuthKeyRefresh",
 				"ConfirmConnect",
@@ -235,7 +235,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				new string[2,2] {{"",""},
 									{"",""}},
 				false);
-			SoapContainer.RegiestCommandTbl(ref GetCommandTbl, this);
+			SoapContainer.RegiestCommandTbl(ref ConnectCommandTbl, this);
 		}
 
 		/****************************************/
