@@ -307,7 +307,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 					m_debugLog.OutputFormattedDebugString("Cannot Resolve FQDN→IP" + e3.Message);
 				}
 			}
-			m_debugLog.OutputFormattedDebugString("Input Address:" + strServer.ToString());
+			m_debugLog.OutputFormattedDebugString("Input Address:" + strServer);
 			connectionInfo.SetFQDNName(m_iRootObjHash, strServer);
 
 			//バージョン整合性チェック
@@ -1137,7 +1137,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 						try
 						{
 							ProcessCommand("ConfirmTrack", oInput, oOutput, true);
-							loginInfo.SetLoginTrackID(m_iRootObjHash, (Int32)(short)oOutput[0]);
+							loginInfo.SetLoginTrackID(m_iRootObjHash, (short)oOutput[0]);
 							bCheckTrackInfoType = true;
 						}
 						catch (System.Exception e)
@@ -1274,24 +1274,24 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 			{
 				throw new SoapException(SoapException.ErrorCode.ARGUMENT_ERROR);
 			}
-			if (Convert.ToBoolean(bCanDelPass) == true)
+			if (bCanDelPass == true)
 			{
 				lUserTypeFilter |= 0x40;
 			}
 
-			if (loginInfo.GetLoginUserType(m_iRootObjHash).ToString() == "User")
+			if (loginInfo.GetLoginUserType(m_iRootObjHash) == "User")
 			{
 				EnumDefaultLoginUserType = UserType.USERTYPE_USER;
 			}
-			else if (loginInfo.GetLoginUserType(m_iRootObjHash).ToString() == "Public")
+			else if (loginInfo.GetLoginUserType(m_iRootObjHash) == "Public")
 			{
 				EnumDefaultLoginUserType = UserType.USERTYPE_PUBLIC;
 			}
-			else if (loginInfo.GetLoginUserType(m_iRootObjHash).ToString() == "Admin")
+			else if (loginInfo.GetLoginUserType(m_iRootObjHash) == "Admin")
 			{
 				EnumDefaultLoginUserType = UserType.USERTYPE_ADMIN;
 			}
-			else if (loginInfo.GetLoginUserType(m_iRootObjHash).ToString() == "BoxAdmin")
+			else if (loginInfo.GetLoginUserType(m_iRootObjHash) == "BoxAdmin")
 			{
 				EnumDefaultLoginUserType = UserType.USERTYPE_BOXADMIN;
 			}
@@ -1473,7 +1473,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				lDeptFilter = 0x1;
 			}
 
-			if (Convert.ToBoolean(bCanDelPass) == true)
+			if (bCanDelPass == true)
 			{
 				lDeptFilter |= 0x00100000;
 			}
@@ -1486,8 +1486,8 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 					return false;
 				}
 				
-				wTrackInfo.TrackName = strTrackName.ToString();
-				wTrackInfo.Password = strTrackPassword.ToString();
+				wTrackInfo.TrackName = strTrackName;
+				wTrackInfo.Password = strTrackPassword;
 
 				object[] oIn = { wTrackInfo };
 				object[] oOut = { tid, flg };
@@ -1516,7 +1516,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 				}
 				if (bCheckTrack == true)
 				{
-					loginInfo.SetLoginTrackID(m_iRootObjHash, (Int32)(short)oOut[0]);
+					loginInfo.SetLoginTrackID(m_iRootObjHash, (short)oOut[0]);
 					break;
 				}
 				else
