@@ -276,9 +276,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
                 throw new SoapException(SoapException.ErrorCode.ADDRESS_ERROR);
             }
 
-			string strServer = "";
-
-			strServer = obval.ToString();
+			string strServer = obval.ToString();
 			try
 			{
 				IPAddress.Parse(strServer);
@@ -1579,17 +1577,15 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 					{
 						throw new SoapException(SoapException.ErrorCode.FAILED);
 					}
-					string[,] satrInArgStructMem = CommandTblStr.InArgStructMem;
-					string[] iArgNum = satrInArgStructMem[0, 0].Split('.');
+					string[] arArgPath = CommandTblStr.InArgStructMem[0, 0].Split('.');
 					Type tIn = outerImpl.GetType();
 					Assembly asmIn = tIn.Assembly;
 					if (asmIn == null)
 					{
 						throw new SoapException(SoapException.ErrorCode.FAILED);
 					}
-					Type t = asmIn.GetType(GetOuterStructNameSpace() + iArgNum[0]);
-					Object o = null;
-					o = Activator.CreateInstance(t);
+					Type t = asmIn.GetType(GetOuterStructNameSpace() + arArgPath[0]);
+					Object o = Activator.CreateInstance(t);
 					if (o == null)
 					{
 						throw new SoapException(SoapException.ErrorCode.FAILED);
@@ -1617,8 +1613,6 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 						throw;
 					}
 				}
-				loginInfo.GetLoginAuthKey(m_iRootObjHash);
-
 				object[] oIn1 = new object[1];
 				object[] oOut1 = new object[1];
 				try
@@ -1751,9 +1745,7 @@ namespace DRADEVIO.OpenApiSDK.Inner.Connect
 		/****************************************/
 		protected static Command SearchCommandTbl(string cmd)
 		{
-			int CommandTblNum = 0;
-
-			CommandTblNum = DRADEVIO.OpenApiSDK.Inner.Base.SoapContainer.GetTblNum();
+			int CommandTblNum = DRADEVIO.OpenApiSDK.Inner.Base.SoapContainer.GetTblNum();
 
 			bool bCheck = false;
 			Command CommandTblStr = null;
