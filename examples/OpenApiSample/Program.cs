@@ -7,7 +7,7 @@ using DRADEVIO.OpenApiSDK.Inner.Connect;
 namespace OpenApiSample
 {
 	/// <summary>
-	/// Runs every job of the SDK once against a device (or the stand-in in stubs/device):
+	/// Runs every command of the SDK once against a device (or the stand-in in stubs/device):
 	///   mono OpenApiSample.exe address port user password [track trackPassword] [ssl] [gui]
 	/// gui: the user and the department are asked in the CommonGUI dialogs.
 	/// </summary>
@@ -76,15 +76,15 @@ namespace OpenApiSample
 			return 0;
 		}
 
-		static void Run(string job, Func<string> call)
+		static void Run(string command, Func<string> call)
 		{
 			try
 			{
-				Console.WriteLine(job + ": " + call());
+				Console.WriteLine(command + ": " + call());
 			}
 			catch (SoapException e)
 			{
-				Console.WriteLine(job + ": " + e.Code + " (device: \"" + LastError() + "\")");
+				Console.WriteLine(command + ": " + e.Code + " (device: \"" + LastError() + "\")");
 			}
 		}
 
